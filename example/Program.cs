@@ -44,15 +44,11 @@ public static class Program {
 		return o;
 	}
 
-	static T With<T> (GameObject o) where T : Component, new() => o.AddComponent<T> ();
-
-	static Sprite Blank (string name) => new Sprite { name = name };
-
 	static GameObject Camera (float x, float y) {
 		Scene.objects.Clear ();
 		var o = Make ("Main Camera", x, y);
 		o.transform.position = new Vector3 (x, y, -10);
-		With<Camera> (o);
+		o.AddComponent<Camera> ();
 		return o;
 	}
 
@@ -62,8 +58,8 @@ public static class Program {
 	/// </summary>
 	public static MenuScript LoadMenu () {
 		var camera = Camera (0, -0.7f);
-		With<AudioSource> (camera);
-		var menu = With<MenuScript> (camera);
+		camera.AddComponent<AudioSource> ();
+		var menu = camera.AddComponent<MenuScript> ();
 		menu.posLeft = new Vector3 (-2, 1, 0);
 		menu.posMiddle = new Vector3 (0, 1, 0);
 		menu.posRight = new Vector3 (2, 1, 0);
@@ -71,13 +67,13 @@ public static class Program {
 		menu.level2 = Make ("Village", 2, 1);
 		menu.level3 = Make ("Forest", -2, 1);
 		foreach (var f in typeof (MenuScript).GetFields ().Where (f => f.FieldType == typeof (Sprite)))
-			f.SetValue (menu, Blank (f.Name));
+			f.SetValue (menu, new Sprite { name = f.Name });
 		menu.buttonHit = new AudioClip { name = "buttonHit" };
-		menu.backGround = With<SpriteRenderer> (Make ("backGround", 0, -0.7f));
-		menu.levelName = With<SpriteRenderer> (Make ("levelName", 0, 3));
-		menu.topScore = With<TextMesh> (Make ("topScore", -2, 4));
-		menu.starCount = With<TextMesh> (Make ("starCount", 2, 4));
-		menu.lvlCost = With<SpriteRenderer> (Make ("lvlCost", 0, -0.5f));
+		menu.backGround = Make ("backGround", 0, -0.7f).AddComponent<SpriteRenderer> ();
+		menu.levelName = Make ("levelName", 0, 3).AddComponent<SpriteRenderer> ();
+		menu.topScore = Make ("topScore", -2, 4).AddComponent<TextMesh> ();
+		menu.starCount = Make ("starCount", 2, 4).AddComponent<TextMesh> ();
+		menu.lvlCost = Make ("lvlCost", 0, -0.5f).AddComponent<SpriteRenderer> ();
 		menu.playButton = Button ("playButton", 0, -1.7f);
 		menu.unlockButton = Button ("unlockButton", 0, -1.7f);
 		menu.unlockButton.SetActive (false);
@@ -96,8 +92,8 @@ public static class Program {
 		Button ("return", 0, 8.5f, menu.upgradeMenu);
 
 		menu.planeMenu = Make ("planeMenu", 0, -11);
-		menu.planeNewBtn = With<SpriteRenderer> (Button ("PlaneNew", -1.5f, -10, menu.planeMenu));
-		menu.planeOldBtn = With<SpriteRenderer> (Button ("PlaneOld", 1.5f, -10, menu.planeMenu));
+		menu.planeNewBtn = Button ("PlaneNew", -1.5f, -10, menu.planeMenu).AddComponent<SpriteRenderer> ();
+		menu.planeOldBtn = Button ("PlaneOld", 1.5f, -10, menu.planeMenu).AddComponent<SpriteRenderer> ();
 		Button ("return", 0, -13.5f, menu.planeMenu);
 		// MenuScript runs after the tweens in a frame, so a swipe's later frames find the carousel moving.
 		Scene.objects.Remove (camera);
@@ -113,7 +109,7 @@ public static class Program {
 		Camera (0, 5).GetComponent<Camera> ().orthographicSize = 7;
 		var segment = Make ("segment", 0, 0);
 		segment.SetActive (false);
-		var generation = With<PrefabGeneration> (segment);
+		var generation = segment.AddComponent<PrefabGeneration> ();
 		generation.numberofObstacle = 3;
 		generation.obstacles = new[] { "rock", "tree", "balloon" }.Select (n => Make (n, 0, 0)).ToArray ();
 		foreach (var prefab in generation.obstacles) prefab.SetActive (false);
