@@ -241,8 +241,9 @@ namespace UnityEngine {
 
 	public static class Application {
 		public static string loadedLevelName;
-		/// <summary>Host's side: set by Quit, and by LoadLevel until the frame ends.</summary>
-		public static bool quit, loading;
+		/// <summary>Host's side: set by Quit.</summary>
+		public static bool quit;
+		internal static bool loading;
 
 		public static void LoadLevel (string name) {
 			loadedLevelName = name;
