@@ -140,8 +140,9 @@ public class MenuScript : MonoBehaviour {
 							audio.PlayOneShot(buttonHit);
 							StaticAds.RequestInterstitial();
 							// Costs match the thresholds in RotateLeft and RotateRight: 300 for
-							// Village, 1000 for Forest. City has no unlock branch.
-							if (GameEventManager.level == "Village") {
+							// Village, 1000 for Forest. City has no unlock branch. Stars are checked
+							// again, as an upgrade may have been bought since the button was shown.
+							if (GameEventManager.level == "Village" && totalstar >= 300) {
 								PlayerPrefs.SetFloat("StarCount",PlayerPrefs.GetFloat("StarCount") - 300);
 								// Re-read so the cached total matches the saved one for later
 								// purchases.
@@ -153,7 +154,7 @@ public class MenuScript : MonoBehaviour {
 								lvlCost.sprite = null;
 							}
 
-							else if (GameEventManager.level == "Forest") {
+							else if (GameEventManager.level == "Forest" && totalstar >= 1000) {
 								PlayerPrefs.SetFloat("StarCount", PlayerPrefs.GetFloat("StarCount") - 1000);
 								totalstar = PlayerPrefs.GetFloat("StarCount");
 								PlayerPrefs.SetInt("Level3Unlock", 1);

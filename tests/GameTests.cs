@@ -105,6 +105,25 @@ public class GameTests {
 		Assert.Contains ("HandleInterstitialFailedToLoad event received with message: no ad network", output.ToString ());
 	}
 
+	[Theory]
+	[InlineData (-1, 1200, "buyScore", 200, "Level2Unlock")]
+	[InlineData (1, 1000, "buyFuel", 500, "Level3Unlock")]
+	public void UnlockNeedsTheStarsLeftAfterAnUpgrade (int direction, float stars, string upgrade, float left, string key) {
+		PlayerPrefs.SetFloat ("StarCount", stars);
+		var menu = Program.LoadMenu ();
+		Program.Swipe (direction);
+		Program.Wait (1);
+		Program.Tap ("upgrades");
+		Program.Wait (1);
+		Program.Tap (upgrade);
+		Program.Tap ("return");
+		Program.Wait (1);
+		Program.Tap ("unlockButton");
+		Assert.Equal (left, PlayerPrefs.GetFloat ("StarCount"));
+		Assert.Equal (0, PlayerPrefs.GetInt (key));
+		Assert.False (menu.playButton.activeSelf);
+	}
+
 	[Fact]
 	public void PlayLoadsTheGameWithoutOldHandlers () {
 		PlayerPrefs.SetInt ("Level2Unlock", 1);
