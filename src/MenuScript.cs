@@ -167,9 +167,9 @@ public class MenuScript : MonoBehaviour {
 
 						else if(hit.transform.name == "leaderBoard"){
 							audio.PlayOneShot (buttonHit);
-							// First leaderboard tap: sign in and remember it, then report and show
-							// the board only if both succeed.
-							if(PlayerPrefs.GetInt("isSighned")==0)
+							// First leaderboard tap, or a failed silent sign-in: sign in and remember
+							// it, then report and show the board only if both succeed.
+							if(PlayerPrefs.GetInt("isSighned")==0 || !Social.localUser.authenticated)
 							{
 								Social.localUser.Authenticate ((bool success) => {
 									if (success) {

@@ -151,6 +151,13 @@ public class GameTests {
 		Assert.True (Social.localUser.authenticated);
 		Program.Tap ("leaderBoard");
 		Assert.Contains ("leaderboard YOUR_LEADERBOARD_ID: 1234" + Environment.NewLine, output.ToString ());
+
+		// A silent sign-in that failed leaves the player signed out: the tap signs in again.
+		output.GetStringBuilder ().Clear ();
+		GooglePlayGames.PlayGamesPlatform.Activate ();
+		Program.Tap ("leaderBoard");
+		Assert.Contains ("signed in", output.ToString ());
+		Assert.Contains ("leaderboard YOUR_LEADERBOARD_ID: 1234" + Environment.NewLine, output.ToString ());
 	}
 
 	[Fact]
