@@ -152,6 +152,7 @@ public static class Program {
 		Input.keys.Add (KeyCode.Escape);
 		Frame ();
 		Input.keys.Remove (KeyCode.Escape);
+		Frame ();
 	}
 
 	public static void Wait (float seconds) {

@@ -268,7 +268,8 @@ public class MenuScript : MonoBehaviour {
                 }            
             }
         }
-        if (Input.GetKey(KeyCode.Escape))
+        // Only the frame the key goes down counts, so a held key does not quit after going back.
+        if (Input.GetKeyDown(KeyCode.Escape))
         {
             // Within 2 of zero means the main screen (y -0.7), where Escape quits. Anywhere else
             // it returns to the main screen.

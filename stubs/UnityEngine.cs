@@ -98,12 +98,14 @@ namespace UnityEngine {
 
 		/// <summary>
 		/// One frame: each behaviour on an object active in hierarchy runs Start once, then Update.
+		/// Keys held now count as held before the next frame.
 		/// A level loaded during the frame empties the scene at its end.
 		/// </summary>
 		public static void Step (float deltaTime) {
 			Time.deltaTime = deltaTime;
 			foreach (var b in objects.SelectMany (o => o.components).OfType<MonoBehaviour> ().ToList ())
 				if (objects.Contains (b.gameObject) && b.gameObject.components.Contains (b) && b.gameObject.activeInHierarchy) b.Step ();
+			Input.lastKeys = new HashSet<KeyCode> (Input.keys);
 			if (Application.loading) objects.Clear ();
 			Application.loading = false;
 		}
@@ -188,10 +190,11 @@ namespace UnityEngine {
 		/// <summary>Host's side: this frame's touches and held keys.</summary>
 		public static Touch[] touches = new Touch[0];
 		public static readonly HashSet<KeyCode> keys = new HashSet<KeyCode> ();
+		internal static HashSet<KeyCode> lastKeys = new HashSet<KeyCode> ();
 
 		public static int touchCount => touches.Length;
 		public static Touch GetTouch (int index) => touches[index];
-		public static bool GetKey (KeyCode key) => keys.Contains (key);
+		public static bool GetKeyDown (KeyCode key) => keys.Contains (key) && !lastKeys.Contains (key);
 	}
 
 	public static class Screen {

@@ -216,6 +216,15 @@ public class GameTests {
 		Assert.Equal (-0.7f, menu.transform.position.y);
 		Assert.False (menu.upgradeMenu.activeSelf);
 
+		// A back key held past the trip down goes back and does not quit.
+		Program.Tap ("upgrades");
+		Program.Wait (1);
+		Input.keys.Add (KeyCode.Escape);
+		Program.Wait (1);
+		Input.keys.Remove (KeyCode.Escape);
+		Assert.Equal (-0.7f, menu.transform.position.y);
+		Assert.False (Application.quit);
+
 		Program.Tap ("PlaneSelection");
 		Program.Wait (1);
 		Program.Escape ();
