@@ -107,10 +107,13 @@ public class MenuScript : MonoBehaviour {
 	void Update () {
 		// Both calls read the same touches and return the same value, so at most one rotation runs
 		// per frame.
+		// A swipe is measured afresh from where it fired, so a finger held after it turns no more.
 		if (SwipeRight () == 1) {
 			RotateRight ();		
+			fp = lp;
 		} else if (SwipeRight () == -1) {
 			RotateLeft ();		
+			fp = lp;
 		}
         hit = new RaycastHit();
         for (int i = 0; i < Input.touchCount; ++i)
