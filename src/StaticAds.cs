@@ -7,11 +7,13 @@ public class StaticAds : MonoBehaviour {
 	public static bool isShow = true;
 	
 	/// <summary>
-	/// Each call replaces the shared interstitial with a new one and starts loading it. Load
-	/// failures are only logged.
+	/// Each call destroys the shared interstitial, replaces it with a new one and starts loading it.
+	/// Load failures are only logged.
 	/// </summary>
 	public static void RequestInterstitial(){
 		string a = "YOUR_AD_UNIT_ID";
+		if (interstitial != null)
+			interstitial.Destroy();
 		interstitial = new InterstitialAd(a);
 		// Attach event handlers to the ad
 		interstitial.AdFailedToLoad += HandleInterstitialFailedToLoad;

@@ -10,6 +10,9 @@ namespace GoogleMobileAds.Api {
 			this.adUnitId = adUnitId;
 		}
 
+		/// <summary>Drops the handlers, so a destroyed ad raises no more events.</summary>
+		public void Destroy () => AdFailedToLoad = null;
+
 		public void LoadAd (AdRequest request) =>
 			AdFailedToLoad?.Invoke (this, new AdFailedToLoadEventArgs { Message = "no ad network can be reached for " + adUnitId });
 	}
