@@ -108,10 +108,10 @@ public class MenuScript : MonoBehaviour {
 		// Both calls read the same touches and return the same value, so at most one rotation runs
 		// per frame.
 		// A swipe is measured afresh from where it fired, so a finger held after it turns no more.
-		if (SwipeRight () == 1) {
+		if (SwipeDirection () == 1) {
 			RotateRight ();		
 			fp = lp;
-		} else if (SwipeRight () == -1) {
+		} else if (SwipeDirection () == -1) {
 			RotateLeft ();		
 			fp = lp;
 		}
@@ -293,7 +293,7 @@ public class MenuScript : MonoBehaviour {
 	/// Returns 1 for a rightward drag of over 80 pixels, -1 for leftward, and 0 otherwise. The
 	/// check runs while the finger is still down, so it can fire before release.
 	/// </summary>
-	int SwipeRight()
+	int SwipeDirection()
 	{
 		foreach (Touch touch in Input.touches) { 			//fp stands for first touchpoint
 			if (touch.phase == TouchPhase.Began) {
