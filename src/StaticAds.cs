@@ -11,10 +11,9 @@ public class StaticAds : MonoBehaviour {
 	/// Load failures are only logged.
 	/// </summary>
 	public static void RequestInterstitial(){
-		string a = "YOUR_AD_UNIT_ID";
 		if (interstitial != null)
 			interstitial.Destroy();
-		interstitial = new InterstitialAd(a);
+		interstitial = new InterstitialAd("YOUR_AD_UNIT_ID");
 		// Attach event handlers to the ad
 		interstitial.AdFailedToLoad += HandleInterstitialFailedToLoad;
 		
